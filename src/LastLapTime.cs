@@ -1,0 +1,20 @@
+using Boo.Lang.Runtime;
+using System;
+using UnityEngine;
+
+[Serializable]
+public class LastLapTime : MonoBehaviour
+{
+    /// <summary>
+    /// Written by the lap timing scripts; Update copies it to the GUIText every frame.
+    /// </summary>
+    public string displayText;
+
+    public virtual void Update()
+    {
+        ((GUIText)this.guiText).material.color = Color.black;
+        ((GUIText)this.guiText).text = displayText;
+    }
+
+    public virtual void Main() {}
+}
