@@ -32,7 +32,7 @@ public class Intermediate2 : UnityEngine.MonoBehaviour
 			// Marks Sector2 as running; this happens on every Transponder pass, not only when a
 			// split is recorded.
 			UnityEngine.Component Sector2 = UnityEngine.GameObject.Find("Sector2").GetComponent("Sector2");
-			Sector2.GetType().InvokeMember("Sector2", System.Reflection.BindingFlags.SetField | System.Reflection.BindingFlags.SetProperty, null, Sector2, new object [] {
+			Sector2.GetType().InvokeMember("displayText", System.Reflection.BindingFlags.SetField | System.Reflection.BindingFlags.SetProperty, null, Sector2, new object [] {
 				"_"
 			});
 		}

@@ -134,7 +134,7 @@ public class Lap_Timer : UnityEngine.MonoBehaviour
 			// 0.
 			float liveTimer = (float)((float)UnityEngine.Time.time - (float)startTime);
 			UnityEngine.Component target = UnityEngine.GameObject.Find("ThisLapTime").GetComponent("ThisLapTime");
-			target.GetType().InvokeMember("ThisLapTime", System.Reflection.BindingFlags.SetField | System.Reflection.BindingFlags.SetProperty, null, target, new object [] {
+			target.GetType().InvokeMember("displayText", System.Reflection.BindingFlags.SetField | System.Reflection.BindingFlags.SetProperty, null, target, new object [] {
 				formatTimeShort(liveTimer)
 			});
 		}

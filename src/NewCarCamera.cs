@@ -37,10 +37,10 @@ public class NewCarCamera : MonoBehaviour
 	// The list is rebuilt from empty on every Init, so switching vehicles does not keep the old
 	// vehicle's points.
 	cameras = (new Array());
-	((cameras as Array).push(new CarCameraPoint()));
+	(cameras as Array).push(new CarCameraPoint());
 	RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "focalPoint", vehicle);
 	RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "vehicle", vehicle);
-	((cameras as Array).push(new CarCameraPoint()));
+	(cameras as Array).push(new CarCameraPoint());
 	RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "focalPoint", vehicle);
 	RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "vehicle", vehicle);
 	RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "minDistance", 30f);

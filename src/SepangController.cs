@@ -193,9 +193,9 @@ public class SepangController : MonoBehaviour {
 			player.Find("WheelFL").GetComponent<Wheel>().grip=FrontGrip_1;
 			player.Find("WheelFR").GetComponent<Wheel>().grip=FrontGrip_1;
 			player.Find("WheelRL").GetComponent<Wheel>().grip=RearGrip_1;
-			player.Find("WheelRL").GetComponent<Wheel>().grip=RearGrip_1;
+			player.Find("WheelRR").GetComponent<Wheel>().grip=RearGrip_1;
 			player.Find("WheelRL").GetComponent<Wheel>().brakeFrictionTorque=brakeFrictionTorque_1;
-			player.Find("WheelRL").GetComponent<Wheel>().brakeFrictionTorque=brakeFrictionTorque_1;	
+			player.Find("WheelRR").GetComponent<Wheel>().brakeFrictionTorque=brakeFrictionTorque_1;	
 			
 		}
 		if(kartClass == 3)
@@ -211,9 +211,9 @@ public class SepangController : MonoBehaviour {
 			player.Find("WheelFL").GetComponent<Wheel>().grip=FrontGrip_3;
 			player.Find("WheelFR").GetComponent<Wheel>().grip=FrontGrip_3;
 			player.Find("WheelRL").GetComponent<Wheel>().grip=RearGrip_3;
-			player.Find("WheelRL").GetComponent<Wheel>().grip=RearGrip_3;
+			player.Find("WheelRR").GetComponent<Wheel>().grip=RearGrip_3;
 			player.Find("WheelRL").GetComponent<Wheel>().brakeFrictionTorque=brakeFrictionTorque_3;
-			player.Find("WheelRL").GetComponent<Wheel>().brakeFrictionTorque=brakeFrictionTorque_3;	
+			player.Find("WheelRR").GetComponent<Wheel>().brakeFrictionTorque=brakeFrictionTorque_3;	
 		}
 	}
 	

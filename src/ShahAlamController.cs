@@ -169,12 +169,10 @@ public class ShahAlamController : UnityEngine.MonoBehaviour
 			setMember(raceCar.Find("WheelFL").GetComponent("Wheel"), "grip", FrontGrip_1);
 			setMember(raceCar.Find("WheelFR").GetComponent("Wheel"), "grip", FrontGrip_1);
 			setMember(raceCar.Find("WheelRL").GetComponent("Wheel"), "grip", RearGrip_1);
-			// Rear grip is written twice to WheelRL; WheelRR is not touched here.
-			setMember(raceCar.Find("WheelRL").GetComponent("Wheel"), "grip", RearGrip_1);
+			setMember(raceCar.Find("WheelRR").GetComponent("Wheel"), "grip", RearGrip_1);
 
-			// Brake friction torque is set only on WheelRL, written twice.
 			setMember(raceCar.Find("WheelRL").GetComponent("Wheel"), "brakeFrictionTorque", brakeFrictionTorque_1);
-			setMember(raceCar.Find("WheelRL").GetComponent("Wheel"), "brakeFrictionTorque", brakeFrictionTorque_1);
+			setMember(raceCar.Find("WheelRR").GetComponent("Wheel"), "brakeFrictionTorque", brakeFrictionTorque_1);
 		}
 		if (kartClass == 3) 
 		{
@@ -191,10 +189,10 @@ public class ShahAlamController : UnityEngine.MonoBehaviour
 			setMember(raceCar.Find("WheelFL").GetComponent("Wheel"), "grip", FrontGrip_3);
 			setMember(raceCar.Find("WheelFR").GetComponent("Wheel"), "grip", FrontGrip_3);
 			setMember(raceCar.Find("WheelRL").GetComponent("Wheel"), "grip", RearGrip_3);
-			setMember(raceCar.Find("WheelRL").GetComponent("Wheel"), "grip", RearGrip_3);
+			setMember(raceCar.Find("WheelRR").GetComponent("Wheel"), "grip", RearGrip_3);
 
 			setMember(raceCar.Find("WheelRL").GetComponent("Wheel"), "brakeFrictionTorque", brakeFrictionTorque_3);
-			setMember(raceCar.Find("WheelRL").GetComponent("Wheel"), "brakeFrictionTorque", brakeFrictionTorque_3);
+			setMember(raceCar.Find("WheelRR").GetComponent("Wheel"), "brakeFrictionTorque", brakeFrictionTorque_3);
         }
 	}
 

@@ -88,7 +88,7 @@ public class StartFinishLine : MonoBehaviour
                     object lastTime = GameObject.Find("LastLapTime").GetComponent("LastLapTime");
                     RuntimeServices.SetProperty(lastTime, "displayText", UnityRuntimeServices.Invoke(component, "formatTime", new object[]{ lapTime }, typeof(MonoBehaviour)));
                     object bestTime = GameObject.Find("BestLapTime").GetComponent("BestLapTime");
-                    RuntimeServices.SetProperty(bestTime, "BestLapTime", UnityRuntimeServices.Invoke(component, "formatTime", new object[]{ UnityRuntimeServices.GetProperty(component, "bestLapTime") }, typeof(MonoBehaviour)));
+                    RuntimeServices.SetProperty(bestTime, "BestLapTimeText", UnityRuntimeServices.Invoke(component, "formatTime", new object[]{ UnityRuntimeServices.GetProperty(component, "bestLapTime") }, typeof(MonoBehaviour)));
                     object timeDiff = GameObject.Find("TimeDiff").GetComponent("TimeDiff");
                     RuntimeServices.SetProperty(timeDiff, "displayText", diffString);
                     UnityRuntimeServices.Invoke(GameplayRecorderObject.GetComponent("gameplayRecorder"), "updateGameplay", new object[]{ UnityRuntimeServices.GetProperty(component, "lapCounter").ToString(), lapTime }, typeof(MonoBehaviour));

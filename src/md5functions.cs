@@ -1,0 +1,19 @@
+using System.Security.Cryptography;
+using System.Text;
+
+public class md5functions
+{
+	/// <summary>
+	/// Lowercase hex MD5 of the string's UTF-8 bytes, as the servers compute it for the request hash.
+	/// </summary>
+	public static string Md5Sum(string strToEncrypt)
+	{
+		byte[] hashBytes = MD5.HashData(Encoding.UTF8.GetBytes(strToEncrypt));
+		StringBuilder hashString = new StringBuilder();
+		foreach (byte b in hashBytes)
+		{
+			hashString.Append(b.ToString("x2"));
+		}
+		return hashString.ToString();
+	}
+}
