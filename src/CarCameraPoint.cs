@@ -10,7 +10,6 @@ public class CarCameraPoint
 	public Transform vehicle;
 	public float minDistance = 5.0f;
 	public float maxDistance = 10.0f;
-	public float height = 2.0f;
 	public CameraTypes cameraType = CameraTypes.raceView;
 
 	// Puts the main camera on this view at once.
@@ -38,7 +37,7 @@ public class CarCameraPoint
 			// Behind the vehicle and a little above, at a distance from the focal point held
 			// between minDistance and maxDistance.
 			float distance = Mathf.Clamp(Vector3.Distance(cam.position, focalPoint.position), minDistance, maxDistance);
-			cam.position = focalPoint.position - vehicle.forward * distance + Vector3.up * height;
+			cam.position = focalPoint.position + (Vector3.up * 0.3f - vehicle.forward).normalized * distance;
 			cam.rotation = Quaternion.LookRotation(focalPoint.position - cam.position);
 		}
 	}

@@ -41,13 +41,13 @@ public abstract class Game : IDisposable
     }
 
     /// <summary>The race on a track (2-4) in mode 1 (demo) or 2 (practice), with a class, from the menu.</summary>
-    protected void Race(int level, int mode = 2, int kartClass = 1)
+    protected string Race(int level, int mode = 2, int kartClass = 1)
     {
         Load(1, 7);
         Run(mode == 1 ? "click Demo" : "click Practice", "click " + new[] { "Sepang", "ShahAlam", "Fazenda" }[level - 2],
             kartClass == 3 ? "click Pro" : "click Beginner");
         if (kartClass != 1 && kartClass != 3) PlayerPrefs.SetInt("kartClass", kartClass);
-        Run("click Start", "wait 0.02");
+        return Run("click Start", "wait 0.06");
     }
 
     /// <summary>Runs commands and returns what they printed.</summary>
