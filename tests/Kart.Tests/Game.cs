@@ -19,9 +19,9 @@ public abstract class Game : IDisposable
         Console.SetOut(output);
     }
 
-    public void Dispose() { Console.SetOut(console); }
+    public virtual void Dispose() { Console.SetOut(console); }
 
-    static int ClosedPort()
+    protected static int ClosedPort()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -44,6 +44,11 @@ public abstract class Game : IDisposable
     protected string Race(int level, int mode = 2, int kartClass = 1)
     {
         Load(1, 7);
+        return Choose(level, mode, kartClass);
+    }
+
+    protected string Choose(int level, int mode = 2, int kartClass = 1)
+    {
         Run(mode == 1 ? "click Demo" : "click Practice", "click " + new[] { "Sepang", "ShahAlam", "Fazenda" }[level - 2],
             kartClass == 3 ? "click Pro" : "click Beginner");
         if (kartClass != 1 && kartClass != 3) PlayerPrefs.SetInt("kartClass", kartClass);
