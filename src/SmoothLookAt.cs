@@ -4,7 +4,7 @@ using UnityEngine;
 public class SmoothLookAt : MonoBehaviour
 {
 	public Transform target;
-	public float damping = 6.0f;
+	private float damping = 6.0f;
 
 	public virtual void LateUpdate()
 	{

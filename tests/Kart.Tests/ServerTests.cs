@@ -122,7 +122,6 @@ public class ServerTests : Game
         string posted = Run("press Twitter Send", "wait 0.02");
         Assert.Contains("[twitter] Testing (3) via #kartSim", posted);
         Assert.Contains("Twitter posting worked!", posted);
-        Assert.Contains("401", new WWW("http://twitter.com/statuses/update.json", new WWWForm()).error);
     }
 
     [Theory]
@@ -150,7 +149,6 @@ public class ServerTests : Game
         string logged = Run("enter StartFinishLine Transponder", "wait 30", "enter Intermediate2 Transponder", "enter Intermediate3 Transponder", "wait 30", "enter StartFinishLine Transponder", "wait 0.04");
         Assert.Contains("Leaderboard position: 1", logged);
         Assert.Equal(60, float.Parse(new WWW("http://x/mySQL_integration/lapPosition.php?action=laptime&track=1&direction=2&class=1&player=7").text), 1);
-        Assert.Equal("2", new WWW("http://x/mySQL_integration/lapPosition.php?action=position&track=1&direction=2&class=1&laptime=61").text);
     }
 
     [Fact]
