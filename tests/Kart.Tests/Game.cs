@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -15,6 +16,7 @@ public abstract class Game : IDisposable
 
     protected Game()
     {
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Environment.SetEnvironmentVariable("WWW_SERVER", "http://127.0.0.1:" + ClosedPort());
         Console.SetOut(output);
     }
