@@ -65,6 +65,7 @@ public static class Commands
             case "click": Host.Step(() => Host.Send(target, "OnMouseUp")); break;
             case "enter":
                 GameObject other = GameObject.Find(words[2]);
+                if (!other) { Console.WriteLine("no object " + words[2]); return; }
                 Host.Send(target, "OnTriggerEnter", other.GetComponent<Collider>());
                 break;
             case "collide":
