@@ -97,8 +97,7 @@ namespace UnityEngine
                 foreach (MonoBehaviour b in fresh)
                 {
                     started.Add(b);
-                    var routine = Call(b, "Start") as IEnumerator;
-                    if (routine != null) b.StartCoroutine(routine);
+                    Message(b, "Start");
                 }
             if (events != null) events();
             foreach (MonoBehaviour b in Behaviours()) Call(b, "Update");
@@ -122,19 +121,28 @@ namespace UnityEngine
             for (int i = (int)Math.Round(seconds / FrameTime); i > 0 && !QuitRequested; i--) Step();
         }
 
+        /// <summary>The components of the scene's active objects, in scene order.</summary>
+        internal static IEnumerable<Component> ActiveComponents()
+        {
+            return scene.Where(o => o.activeInHierarchy).SelectMany(o => o.components);
+        }
+
         static List<MonoBehaviour> Behaviours()
         {
-            return scene.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
+            return ActiveComponents().OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
         }
 
         /// <summary>Calls a message on every script of the object that has it (public or not).</summary>
         public static void Send(GameObject target, string message, params object[] args)
         {
-            foreach (MonoBehaviour b in target.components.OfType<MonoBehaviour>().ToList())
-            {
-                var routine = Call(b, message, args) as IEnumerator;
-                if (routine != null) b.StartCoroutine(routine);
-            }
+            foreach (MonoBehaviour b in target.components.OfType<MonoBehaviour>().ToList()) Message(b, message, args);
+        }
+
+        /// <summary>Calls a message on one script; an IEnumerator result runs as a coroutine.</summary>
+        static void Message(MonoBehaviour b, string message, params object[] args)
+        {
+            var routine = Call(b, message, args) as IEnumerator;
+            if (routine != null) b.StartCoroutine(routine);
         }
 
         static object Call(Component c, string message, params object[] args)

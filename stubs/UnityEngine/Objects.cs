@@ -38,7 +38,7 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfType(Type type)
         {
-            var found = Host.scene.Where(o => o.activeInHierarchy).SelectMany(o => o.components).Where(type.IsInstanceOfType).ToList();
+            var found = Host.ActiveComponents().Where(type.IsInstanceOfType).ToList();
             System.Array result = System.Array.CreateInstance(type, found.Count);
             for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
             return (Object[])result;
@@ -197,7 +197,7 @@ namespace UnityEngine
 
         public static Camera main
         {
-            get { return (Camera)Host.scene.Where(o => o.activeInHierarchy).SelectMany(o => o.components).FirstOrDefault(c => c is Camera && ((Camera)c).enabled); }
+            get { return Host.ActiveComponents().OfType<Camera>().FirstOrDefault(c => c.enabled); }
         }
     }
 
