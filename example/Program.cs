@@ -11,9 +11,11 @@ public static class Program
     {
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        PlayerPrefs.FilePath = Environment.GetEnvironmentVariable("PLAYER_PREFS");
         Commands.Start(args.Length > 0 ? int.Parse(args[0]) : 0);
         string line;
         while (!Host.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit") Commands.Run(line);
+        PlayerPrefs.Save();
     }
 }
 
@@ -21,10 +23,11 @@ public static class Commands
 {
     static GameObject hovered;
 
-    /// <summary>A fresh run: nothing stored, the first level loaded.</summary>
+    /// <summary>A fresh run: only the stored prefs, the first level loaded.</summary>
     public static void Start(int level)
     {
         Host.Reset();
+        PlayerPrefs.Load();
         hovered = null;
         Host.LevelBuilder = Levels.Build;
         Host.LoadLevel(level);

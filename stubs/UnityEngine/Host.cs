@@ -2,6 +2,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 
@@ -104,8 +106,13 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToList()) if (c.Ready()) c.Advance();
             coroutines.RemoveAll(c => c.done);
             foreach (MonoBehaviour b in Behaviours()) Call(b, "LateUpdate");
-            GUI.BeginPass();
-            foreach (MonoBehaviour b in Behaviours()) Call(b, "OnGUI");
+            // As Unity repaints after input events, OnGUI runs twice: the event pass takes what the host
+            // typed and pressed, then the repaint pass is the one recorded.
+            for (int pass = 0; pass < 2; pass++)
+            {
+                GUI.BeginPass();
+                foreach (MonoBehaviour b in Behaviours()) Call(b, "OnGUI");
+            }
             Input.EndFrame();
             inFrame = false;
             if (levelToLoad.HasValue)
@@ -245,6 +252,8 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, object> prefs = new Dictionary<string, object>();
+        /// <summary>The file that Load reads and Save writes, as Unity keeps prefs on disk; null keeps nothing.</summary>
+        public static string FilePath;
 
         public static int GetInt(string key) { object v; return prefs.TryGetValue(key, out v) && v is int ? (int)v : 0; }
         public static float GetFloat(string key) { object v; return prefs.TryGetValue(key, out v) && v is float ? (float)v : 0; }
@@ -253,6 +262,22 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { prefs[key] = value; }
         public static void SetString(string key, string value) { prefs[key] = value; }
         public static void DeleteAll() { prefs.Clear(); }
+
+        /// <summary>Reads the stored prefs, one a line: type (i, f or s), key and value, escaped.</summary>
+        public static void Load()
+        {
+            if (FilePath == null || !File.Exists(FilePath)) return;
+            foreach (string[] p in File.ReadAllLines(FilePath).Select(line => line.Split('\t').Select(Uri.UnescapeDataString).ToArray()))
+                prefs[p[1]] = p[0] == "i" ? int.Parse(p[2], CultureInfo.InvariantCulture)
+                    : p[0] == "f" ? float.Parse(p[2], CultureInfo.InvariantCulture) : (object)p[2];
+        }
+
+        public static void Save()
+        {
+            if (FilePath == null) return;
+            File.WriteAllLines(FilePath, prefs.Select(p => string.Join("\t", new[] { p.Value is int ? "i" : p.Value is float ? "f" : "s",
+                p.Key, Convert.ToString(p.Value, CultureInfo.InvariantCulture) }.Select(Uri.EscapeDataString))));
+        }
     }
 
     public static class Application

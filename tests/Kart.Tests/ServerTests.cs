@@ -50,7 +50,7 @@ public class ServerTests : Game
     {
         Register("Ayrton", "senna");
         Load(0);
-        Assert.Contains("gui label \"please enter your player name and password\"", Run("type 4 Ayrton", "press LOGIN", "wait 0.02", "show"));
+        Assert.Contains("gui label \"please enter your player name and password\"", Run("type 4 Ayrton", "press LOGIN", "show"));
         Assert.Contains("gui label \"login failed, please try again\"", Run("type 5 wrong", "press LOGIN", "wait 2.1", "show"));
         Assert.Equal(0, Application.loadedLevel);
         Run("type 5 senna", "press LOGIN", "wait 2.1");
@@ -84,7 +84,7 @@ public class ServerTests : Game
     {
         Register("Ayrton", "senna");
         Load(1);
-        Assert.Contains("gui label \"Enter your player name and password\"", Run("type 0 Ayrton", "press Log in", "wait 0.02", "show"));
+        Assert.Contains("gui label \"Enter your player name and password\"", Run("type 0 Ayrton", "press Log in", "show"));
         Assert.Contains("gui label \"Login failed. Please check credentials.\"", Run("type 1 wrong", "press Log in", "wait 0.02", "show"));
         Run("type 1 senna", "press Log in", "wait 0.02");
         Assert.Equal((2, "Ayrton"), (PlayerPrefs.GetInt("playerID"), PlayerPrefs.GetString("playerName")));
