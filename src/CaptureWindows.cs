@@ -9,9 +9,9 @@ public class CaptureWindows : MonoBehaviour
 	public GameObject menuObject;
 	string secretKey = "YOUR_SECRET_KEY";
 	string facebookLoginUrl = "http://www.racing-portal.example/facebook/get_oauth_uid.php";
-	string registerUrl = "http://www.racing-portal.example/mySQL_integration/registerPlayer.php?";
-	string loginUrl = "http://www.racing-portal.example/mySQL_integration/loginPlayer.php?";
-	string emailUrl = "http://www.racing-portal.example/ASPX/registrationMessage.aspx?";
+	string registerUrl = "https://www.racing-portal.example/mySQL_integration/registerPlayer.php?";
+	string loginUrl = "https://www.racing-portal.example/mySQL_integration/loginPlayer.php?";
+	string emailUrl = "https://www.racing-portal.example/ASPX/registrationMessage.aspx?";
 	int windowWidth = 630;
 	int windowHeight = 280;
 	public Font guiFont1;
@@ -141,8 +141,10 @@ public class CaptureWindows : MonoBehaviour
 		string loginHashString = string.Concat(name, pwd, secretKey);
 		string hash = md5functions.Md5Sum(loginHashString);
 		
-		string wwwPost_url = loginUrl + "name=" + WWW.EscapeURL((string)name) + "&pwd=" + pwd + "&hash=" + hash;
-		WWW httpPost = new WWW(wwwPost_url);
+		string wwwPost_url = loginUrl + "name=" + WWW.EscapeURL((string)name) + "&hash=" + hash;
+		WWWForm form = new WWWForm();
+		form.AddField("pwd", (string)pwd);
+		WWW httpPost = new WWW(wwwPost_url, form);
 		
 		yield return httpPost;
 		waitingResponse = false;
@@ -154,7 +156,7 @@ public class CaptureWindows : MonoBehaviour
 			
 			playerID = 0;
 		}else{
-			playerID = System.Convert.ToInt32(httpPost.text);
+			int.TryParse(httpPost.text, out playerID);
 			
 			if(playerID == 0){
 				loginText = "Login failed. Please check credentials.";
@@ -172,8 +174,10 @@ public class CaptureWindows : MonoBehaviour
 		string regHashString = string.Concat(name, pwd, email, secretKey);
 		string hash = md5functions.Md5Sum(regHashString);
 		
-		string wwwPost_url = registerUrl + "name=" + WWW.EscapeURL((string)name) + "&pwd=" + pwd + "&email=" + email + "&regDate=" + regDate + "&regTime=" + regTime + "&hash=" + hash;
-		WWW httpPost = new WWW(wwwPost_url);
+		string wwwPost_url = registerUrl + "name=" + WWW.EscapeURL((string)name) + "&email=" + WWW.EscapeURL((string)email) + "&regDate=" + regDate + "&regTime=" + regTime + "&hash=" + hash;
+		WWWForm form = new WWWForm();
+		form.AddField("pwd", (string)pwd);
+		WWW httpPost = new WWW(wwwPost_url, form);
 		
 		yield return httpPost;
 		waitingResponse = false;
@@ -190,9 +194,11 @@ public class CaptureWindows : MonoBehaviour
 		}
 	}
 	public void sendConfirmation(object name, object pwd, object email, object pin){
-		string url = emailUrl + "playerName=" + WWW.EscapeURL((string)name) + "&playerPassword=" + pwd + "&playerEmail=" + email + "&playerPIN=" + pin;	
+		string url = emailUrl + "playerName=" + WWW.EscapeURL((string)name) + "&playerEmail=" + WWW.EscapeURL((string)email) + "&playerPIN=" + pin;	
 		Debug.Log("SENDING CONFIRMATION EMAIL: " + emailUrl + "playerName=" + WWW.EscapeURL((string)name) + "&playerEmail=" + email);
-		WWW request = new WWW(url);
+		WWWForm form = new WWWForm();
+		form.AddField("playerPassword", (string)pwd);
+		WWW request = new WWW(url, form);
 	}
 	public bool validateForm(){
 		

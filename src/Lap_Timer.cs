@@ -144,10 +144,10 @@ public class Lap_Timer : UnityEngine.MonoBehaviour
 		// Whole minutes and seconds, e.g. 83.456 s gives 1 and 23.
 		int minutes = (int)((int)timeNumber / 60);
 		int seconds = (int)((int)timeNumber % 60);
-		// Fraction in milliseconds, e.g. 83.456 gives about 456; {2:00} keeps all the digits, so
-		// it shows 01:23:456.
+		// Fraction in milliseconds, e.g. 83.456 gives about 456, shown in three digits as
+		// 01:23:456 (83.05 gives 01:23:050).
 		float ms = (float)((float)((float)timeNumber * 1000) % 1000);
-		return string.Format("{0:00}:{1:00}:{2:00}", minutes, seconds, ms);
+		return string.Format("{0:00}:{1:00}:{2:000}", minutes, seconds, ms);
 	}
 	public string formatTimeShort(float timeNumber)
 	{

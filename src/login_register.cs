@@ -9,8 +9,8 @@ public class Login_Register : MonoBehaviour {
 	private string secretKey = "YOUR_SECRET_KEY"; // Edit this value and make sure it's the same as the one stored on the server
     private string facebookLoginUrl = "http://www.racing-server.example/facebook/get_oauth_uid.php";
     private string facebookOauthQuery = "http://www.racing-server.example/facebook/get_player_by_oauth.php";
-    private string registerUrl = "http://www.racing-server.example/mySQL_integration/registerPlayer.php?";
-	private string loginUrl = "http://www.racing-server.example/mySQL_integration/loginPlayer.php?";
+    private string registerUrl = "https://www.racing-server.example/mySQL_integration/registerPlayer.php?";
+	private string loginUrl = "https://www.racing-server.example/mySQL_integration/loginPlayer.php?";
 	
 	//-----------------------------------------
 	// Variables
@@ -122,8 +122,10 @@ public class Login_Register : MonoBehaviour {
 	//-----------------------------------------
 	public virtual IEnumerator postPlayer(object name,object pwd,object email,object regDate,object regTime) {
 		string hash = md5functions.Md5Sum("" + name + pwd + email + secretKey);
-        string wwwPost_url = registerUrl + "name=" + WWW.EscapeURL(Convert.ToString(name)) + "&pwd=" + WWW.EscapeURL(Convert.ToString(pwd)) + "&email=" + WWW.EscapeURL(Convert.ToString(email)) + "&regDate=" + regDate + "&regTime=" + regTime + "&hash=" + hash;
-        WWW httpPost = new WWW(wwwPost_url);
+        string wwwPost_url = registerUrl + "name=" + WWW.EscapeURL(Convert.ToString(name)) + "&email=" + WWW.EscapeURL(Convert.ToString(email)) + "&regDate=" + regDate + "&regTime=" + regTime + "&hash=" + hash;
+        WWWForm form = new WWWForm();
+        form.AddField("pwd", Convert.ToString(pwd));
+        WWW httpPost = new WWW(wwwPost_url, form);
         yield return httpPost;
 		if(!String.IsNullOrEmpty(httpPost.error)) {
             formText = "Error: " + httpPost.error;
@@ -187,15 +189,17 @@ public class Login_Register : MonoBehaviour {
 	//-----------------------------------------
 	public virtual IEnumerator playerLogin(object name,object pwd) {
 		string hash = md5functions.Md5Sum("" + name + pwd + secretKey);
-        string wwwPost_url = loginUrl + "name=" + WWW.EscapeURL(Convert.ToString(name)) + "&pwd=" + WWW.EscapeURL(Convert.ToString(pwd)) + "&hash=" + hash;
-        WWW httpPost = new WWW(wwwPost_url);
+        string wwwPost_url = loginUrl + "name=" + WWW.EscapeURL(Convert.ToString(name)) + "&hash=" + hash;
+        WWWForm form = new WWWForm();
+        form.AddField("pwd", Convert.ToString(pwd));
+        WWW httpPost = new WWW(wwwPost_url, form);
         yield return httpPost;
 		yield return new WaitForSeconds (2);
 
 		if(!String.IsNullOrEmpty(httpPost.error)) {
 			formText = "Error: " + httpPost.error;
 		}else {
-			playerID = System.Convert.ToInt32(httpPost.text);
+			int.TryParse(httpPost.text, out playerID);
 		}	
 	}	
 }

@@ -68,6 +68,7 @@ public class WebServers : IDisposable
     string Answer(HttpListenerRequest request, ref int status)
     {
         NameValueCollection q = HttpUtility.ParseQueryString(request.Url.Query);
+        q.Add(HttpUtility.ParseQueryString(new StreamReader(request.InputStream).ReadToEnd())); // a posted form's fields join the query's
         switch (request.Url.AbsolutePath)
         {
             case "/mySQL_integration/registerPlayer.php":
@@ -93,7 +94,7 @@ public class WebServers : IDisposable
                 return "Message sent";
             case "/statuses/update.json":
                 if (request.Headers["Authorization"] == null || !request.Headers["Authorization"].StartsWith("Basic ")) { status = 401; return "Unauthorized"; }
-                string posted = HttpUtility.ParseQueryString(new StreamReader(request.InputStream).ReadToEnd())["status"];
+                string posted = q["status"];
                 Console.WriteLine("[twitter] " + posted);
                 return JsonSerializer.Serialize(new { text = posted });
         }

@@ -52,7 +52,7 @@ public class RaceTests : Game
         Assert.Contains("camera Player_Camera", shown);
         Assert.Contains("text CountDown(Clone) \"Get ready\" red", shown);
         Assert.Contains("text LapCounter \"[ 0]\" black", shown);
-        Assert.Contains("text BestLapTime \"00:00:00\" black", shown);
+        Assert.Contains("text BestLapTime \"00:00:000\" black", shown);
         Assert.Equal(Tuning("Final_Drive_Ratio_1"), kart.GetComponent<Drivetrain>().finalDriveRatio);
         Assert.Equal(Tuning("AI_Top_Speed_1"), GameObject.Find("AI_KART2").GetComponent<AICar_Script>().TOP_SPEED);
     }

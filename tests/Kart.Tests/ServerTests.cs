@@ -22,14 +22,14 @@ public class ServerTests : Game
 
     void Register(string name, string password)
     {
-        new WWW("http://x/mySQL_integration/registerPlayer.php?name=" + name + "&pwd=" + password + "&email=e&hash=" + md5functions.Md5Sum(name + password + "e" + "YOUR_SECRET_KEY"));
+        new WWW("http://x/mySQL_integration/registerPlayer.php?name=" + name + "&pwd=" + WWW.EscapeURL(password) + "&email=e&hash=" + md5functions.Md5Sum(name + password + "e" + "YOUR_SECRET_KEY"));
     }
 
     [Fact]
     public void J2_RegisterOnTheLoginScreen()
     {
         Load(0);
-        Run("type 0 Ayrton", "type 1 senna", "type 2 senna", "type 3 a@example.com", "press REGISTER", "wait 2.1");
+        Assert.DoesNotContain("pwd=", Run("type 0 Ayrton", "type 1 senna", "type 2 senna", "type 3 a@example.com", "press REGISTER", "wait 2.1"));
         Assert.Equal(1, Application.loadedLevel);
         Assert.Equal((2, "Ayrton", "senna"), (PlayerPrefs.GetInt("playerID"), PlayerPrefs.GetString("playerName"), PlayerPrefs.GetString("playerPassword")));
     }
@@ -95,9 +95,10 @@ public class ServerTests : Game
     public void J8_RegisterOnTheRegistrationWindow()
     {
         Load(1);
-        string shown = Run("type 2 Ayrton", "type 3 senna", "type 4 senna", "type 5 a@example.com", "press Register", "wait 0.1", "show");
-        Assert.Contains("SENDING CONFIRMATION EMAIL: http://www.racing-portal.example/ASPX/registrationMessage.aspx?playerName=Ayrton&playerEmail=a@example.com", shown);
-        Assert.Contains("[mail] to a@example.com: welcome Ayrton, your PIN is 111", shown);
+        string shown = Run("type 2 Ayrton", "type 3 s&nna+1", "type 4 s&nna+1", "type 5 a+b@example.com", "press Register", "wait 0.1", "show");
+        Assert.Contains("SENDING CONFIRMATION EMAIL: https://www.racing-portal.example/ASPX/registrationMessage.aspx?playerName=Ayrton&playerEmail=a+b@example.com", shown);
+        Assert.Contains("[mail] to a+b@example.com: welcome Ayrton, your PIN is 111", shown);
+        Assert.DoesNotMatch("pwd=|Password=", shown);
         Assert.Equal(2, PlayerPrefs.GetInt("playerID"));
         Assert.Contains("mesh Player \"Ayrton\" yellow", shown);
     }
