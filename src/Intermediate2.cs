@@ -25,8 +25,8 @@ public class Intermediate2 : UnityEngine.MonoBehaviour
 				});
 				// Sector 1 is the time from lap start to this point.
 				HUD.GetType().InvokeMember("sector1Time", System.Reflection.BindingFlags.SetField | System.Reflection.BindingFlags.SetProperty, null, HUD, new object [] {
-					(float)((float)UnityEngine.Time.time - (float)HUD.GetType().InvokeMember("startTime", System.Reflection.BindingFlags.GetField | System.Reflection.BindingFlags.GetProperty, null, HUD, new object [] {
-								}))
+					UnityEngine.Time.time - (float)HUD.GetType().InvokeMember("startTime", System.Reflection.BindingFlags.GetField | System.Reflection.BindingFlags.GetProperty, null, HUD, new object [] {
+								})
 				});
 			}
 			// Marks Sector2 as running; this happens on every Transponder pass, not only when a

@@ -16,8 +16,8 @@ public class LapCounter : MonoBehaviour
         // An empty count shows as blank spaces inside the brackets rather than "[]".
         if (RuntimeServices.EqualityOperator(LapCount.Length, 0))
             LapCount = "  ";
-        ((GUIText)this.guiText).material.color = Color.black;
-        ((GUIText)this.guiText).text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("[", LapCount), "]"); 
+        this.guiText.material.color = Color.black;
+        this.guiText.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("[", LapCount), "]"); 
     }
 
     public virtual void Main() {}

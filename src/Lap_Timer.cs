@@ -32,16 +32,16 @@ public class Lap_Timer : UnityEngine.MonoBehaviour
 	/// </summary>
 	public IEnumerator Start()
 	{
-		playerID = (string)UnityEngine.PlayerPrefs.GetInt("playerID").ToString();
-		trackID = (string)UnityEngine.PlayerPrefs.GetInt("trackID").ToString();
-		trackDirection = (string)UnityEngine.PlayerPrefs.GetInt("trackDirection").ToString();
-		kartClass = (string)UnityEngine.PlayerPrefs.GetInt("kartClass").ToString();
+		playerID = UnityEngine.PlayerPrefs.GetInt("playerID").ToString();
+		trackID = UnityEngine.PlayerPrefs.GetInt("trackID").ToString();
+		trackDirection = UnityEngine.PlayerPrefs.GetInt("trackDirection").ToString();
+		kartClass = UnityEngine.PlayerPrefs.GetInt("kartClass").ToString();
 		// Key is the plain join of the four IDs with no separator, e.g. player 12, track 3,
 		// direction 1, class 1 gives "12311".
 		storedLapTimeID = playerID + trackID + trackDirection + kartClass;
 		if (is_Enabled) 
 		{
-			string wwwPost_url = (string)LeaderBoardUrl + "&track=" + trackID + "&direction=" + trackDirection + "&class=" + kartClass + "&player=" + playerID;
+			string wwwPost_url = LeaderBoardUrl + "&track=" + trackID + "&direction=" + trackDirection + "&class=" + kartClass + "&player=" + playerID;
 			UnityEngine.WWW httpPost = new UnityEngine.WWW(wwwPost_url);
 			yield return httpPost;
 			float databaseLapTime = 0;
@@ -51,7 +51,7 @@ public class Lap_Timer : UnityEngine.MonoBehaviour
 				// no online time.
 				databaseLapTime = UnityScript.Lang.UnityBuiltins.parseFloat(httpPost.text);
 			}
-			float unityLapTime = (float)UnityEngine.PlayerPrefs.GetFloat(storedLapTimeID);
+			float unityLapTime = UnityEngine.PlayerPrefs.GetFloat(storedLapTimeID);
 			float displayLapTime;
 			displayLapTime = default(float);
 			// A time of 0 means none recorded. When both exist the smaller one wins; equal values
@@ -114,7 +114,7 @@ public class Lap_Timer : UnityEngine.MonoBehaviour
 			sector2Time = 0;
 			sector3Time = 0;
 			// Lap and sector times are measured from this moment.
-			startTime = (float)UnityEngine.Time.time;
+			startTime = UnityEngine.Time.time;
 		}
 	}
 	public float getLapTime(object lapID)
@@ -124,7 +124,7 @@ public class Lap_Timer : UnityEngine.MonoBehaviour
 		{
 			coerceTemp0 = Boo.Lang.Runtime.RuntimeServices.Coerce(lapID, typeof(string));
 		}
-		return (float)UnityEngine.PlayerPrefs.GetFloat((string)coerceTemp0);
+		return UnityEngine.PlayerPrefs.GetFloat((string)coerceTemp0);
 	}
 	public void Update()
 	{
@@ -132,7 +132,7 @@ public class Lap_Timer : UnityEngine.MonoBehaviour
 		{
 			// Time since Init; before Init it counts from scene load, because startTime starts at
 			// 0.
-			float liveTimer = (float)((float)UnityEngine.Time.time - (float)startTime);
+			float liveTimer = UnityEngine.Time.time - startTime;
 			UnityEngine.Component target = UnityEngine.GameObject.Find("ThisLapTime").GetComponent("ThisLapTime");
 			target.GetType().InvokeMember("displayText", System.Reflection.BindingFlags.SetField | System.Reflection.BindingFlags.SetProperty, null, target, new object [] {
 				formatTimeShort(liveTimer)
@@ -142,17 +142,17 @@ public class Lap_Timer : UnityEngine.MonoBehaviour
 	public string formatTime(float timeNumber)
 	{
 		// Whole minutes and seconds, e.g. 83.456 s gives 1 and 23.
-		int minutes = (int)((int)timeNumber / 60);
-		int seconds = (int)((int)timeNumber % 60);
+		int minutes = (int)timeNumber / 60;
+		int seconds = (int)timeNumber % 60;
 		// Fraction in milliseconds, e.g. 83.456 gives about 456, shown in three digits as
 		// 01:23:456 (83.05 gives 01:23:050).
-		float ms = (float)((float)((float)timeNumber * 1000) % 1000);
+		float ms = timeNumber * 1000 % 1000;
 		return string.Format("{0:00}:{1:00}:{2:000}", minutes, seconds, ms);
 	}
 	public string formatTimeShort(float timeNumber)
 	{
-		int minutes = (int)((int)timeNumber / 60);
-		int seconds = (int)((int)timeNumber % 60);
+		int minutes = (int)timeNumber / 60;
+		int seconds = (int)timeNumber % 60;
 		return string.Format("{0:00}:{1:00}", minutes, seconds);
 	}
 }

@@ -37,14 +37,14 @@ public class NewCarCamera : MonoBehaviour
 	// The list is rebuilt from empty on every Init, so switching vehicles does not keep the old
 	// vehicle's points.
 	cameras = (new Array());
-	(cameras as Array).push(new CarCameraPoint());
-	RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "focalPoint", vehicle);
-	RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "vehicle", vehicle);
-	(cameras as Array).push(new CarCameraPoint());
-	RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "focalPoint", vehicle);
-	RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "vehicle", vehicle);
-	RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "minDistance", 30f);
-	RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "maxDistance", 60f);
+	cameras.push(new CarCameraPoint());
+	RuntimeServices.SetProperty(cameras[cameras.length - 1], "focalPoint", vehicle);
+	RuntimeServices.SetProperty(cameras[cameras.length - 1], "vehicle", vehicle);
+	cameras.push(new CarCameraPoint());
+	RuntimeServices.SetProperty(cameras[cameras.length - 1], "focalPoint", vehicle);
+	RuntimeServices.SetProperty(cameras[cameras.length - 1], "vehicle", vehicle);
+	RuntimeServices.SetProperty(cameras[cameras.length - 1], "minDistance", 30f);
+	RuntimeServices.SetProperty(cameras[cameras.length - 1], "maxDistance", 60f);
 	
 	IEnumerator driverChildren = UnityRuntimeServices.GetEnumerator(vehicle);
 	while (driverChildren.MoveNext())
@@ -52,11 +52,11 @@ public class NewCarCamera : MonoBehaviour
 		object child = driverChildren.Current;
 		if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(child, "name"), "Camera-DriverView"))
 		{
-			(cameras as Array).push(new CarCameraPoint());
-			RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "focalPoint", child);
+			cameras.push(new CarCameraPoint());
+			RuntimeServices.SetProperty(cameras[cameras.length - 1], "focalPoint", child);
 			UnityRuntimeServices.Update(driverChildren, child);
-			RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "vehicle", vehicle);
-			RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "cameraType", CameraTypes.driverView);
+			RuntimeServices.SetProperty(cameras[cameras.length - 1], "vehicle", vehicle);
+			RuntimeServices.SetProperty(cameras[cameras.length - 1], "cameraType", CameraTypes.driverView);
 	}
 }
 	
@@ -66,17 +66,17 @@ public class NewCarCamera : MonoBehaviour
 		object child = fixedChildren.Current;
 		if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(child, "name"), "Camera-FixedView"))
 		{
-			(cameras as Array).push(new CarCameraPoint());
-			RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "focalPoint", child);
+			cameras.push(new CarCameraPoint());
+			RuntimeServices.SetProperty(cameras[cameras.length - 1], "focalPoint", child);
 			UnityRuntimeServices.Update(fixedChildren, child);
-			RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "vehicle", vehicle);
-			RuntimeServices.SetProperty((cameras as Array)[(cameras as Array).length - 1], "cameraType", CameraTypes.fixedView);
+			RuntimeServices.SetProperty(cameras[cameras.length - 1], "vehicle", vehicle);
+			RuntimeServices.SetProperty(cameras[cameras.length - 1], "cameraType", CameraTypes.fixedView);
 	}
 }
 	// Index 2 is the first view built from a child (driver views first, then fixed ones), so the
 	// vehicle needs at least one such child.
 	currentCamera = 2;
-	UnityRuntimeServices.Invoke((cameras as Array)[currentCamera], "Init", new System.Object[0], typeof(MonoBehaviour));
+	UnityRuntimeServices.Invoke(cameras[currentCamera], "Init", new System.Object[0], typeof(MonoBehaviour));
 }
 
 	public void LateUpdate()
@@ -94,8 +94,8 @@ public class NewCarCamera : MonoBehaviour
 		if (Input.GetKeyDown("c"))
 		{
 			// The index wraps around: with 4 points, pressing c on index 3 goes back to 0.
-			currentCamera = (currentCamera + 1) % (cameras as Array).length;
-			UnityRuntimeServices.Invoke((cameras as Array)[currentCamera], "Init", new System.Object[0], typeof(MonoBehaviour));
+			currentCamera = (currentCamera + 1) % cameras.length;
+			UnityRuntimeServices.Invoke(cameras[currentCamera], "Init", new System.Object[0], typeof(MonoBehaviour));
 		}
 		
 		if (Input.GetKeyDown("p")) // This is where pausing is done
@@ -120,7 +120,7 @@ public class NewCarCamera : MonoBehaviour
 		// Checked again because an Init started above sets the flag before its first yield, so
 		// this frame's update is skipped.
 		if (anisplaying==false)
-		UnityRuntimeServices.Invoke((cameras as Array)[currentCamera], "LateUpdate", new System.Object[0], typeof(MonoBehaviour));
+		UnityRuntimeServices.Invoke(cameras[currentCamera], "LateUpdate", new System.Object[0], typeof(MonoBehaviour));
 
 		}
 	}

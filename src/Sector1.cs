@@ -12,8 +12,8 @@ public class Sector1 : MonoBehaviour
 
     public virtual void Update()
     {
-        ((GUIText)this.guiText).material.color = Color.black;
-        ((GUIText)this.guiText).text = displayText;
+        this.guiText.material.color = Color.black;
+        this.guiText.text = displayText;
     }
 
     public virtual void Main() {}

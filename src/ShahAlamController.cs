@@ -99,8 +99,8 @@ public class ShahAlamController : UnityEngine.MonoBehaviour
 	public void Start()
 	{
 		//SETTING UP THE SCENE
-		trackMode = (int)UnityEngine.PlayerPrefs.GetInt("trackMode");
-		kartClass = (int)UnityEngine.PlayerPrefs.GetInt("kartClass");
+		trackMode = UnityEngine.PlayerPrefs.GetInt("trackMode");
+		kartClass = UnityEngine.PlayerPrefs.GetInt("kartClass");
 		if (trackMode == 1) 
 		{
 			setupDemo();
@@ -276,7 +276,7 @@ public class ShahAlamController : UnityEngine.MonoBehaviour
     /// </summary>
     public void toggleCamera()
     {
-        UnityEngine.Transform demoCar = (UnityEngine.Transform)AI_CLONE[0];
+        UnityEngine.Transform demoCar = AI_CLONE[0];
         // currentCamera 0 means the demo camera is live; each call swaps to the other camera and
         // flips the flag.
         if (currentCamera == 0)

@@ -11,8 +11,8 @@ public class Telemetry : MonoBehaviour
     {
         // Speed in metres per second times 3.6 gives km/h, e.g. 10 m/s shows as 36.
         string text = Mathf.RoundToInt(vehicle.rigidbody.velocity.magnitude * 3.6f).ToString();
-        ((GUIText)this.guiText).material.color = Color.green;
-        ((GUIText)this.guiText).text = text;
+        this.guiText.material.color = Color.green;
+        this.guiText.text = text;
     }
 
     public virtual void Main() {}
