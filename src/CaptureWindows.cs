@@ -42,7 +42,6 @@ public class CaptureWindows : MonoBehaviour
 		
 	}
 	public void RegistrationWindow(int windowID){
-		bool validationOK = true;
 		GUI.Box(new Rect(10, 25, 300, 220), "");
 		GUI.Box(new Rect(315, 25, 305, 220), "");
 		
@@ -96,8 +95,7 @@ public class CaptureWindows : MonoBehaviour
 		
 		if(GUI.Button(new Rect(540, 180, 70, 20), "Register")){
 			if(waitingResponse == false){
-				bool formValid = this.validateForm();	
-				if(formValid == validationOK){
+				if(this.validateForm()){
 					string regDate = DateTime.Now.ToString("yyyy/MM/dd");
 					string regTime = DateTime.Now.ToString("HH:mm:ss");
 					waitingResponse = true;
@@ -120,8 +118,7 @@ public class CaptureWindows : MonoBehaviour
 		}
 	}
 	public IEnumerator facebookLogin(){
-		string wwwPost_url = facebookLoginUrl;
-		WWW httpPost = new WWW(wwwPost_url);
+		WWW httpPost = new WWW(facebookLoginUrl);
 		
 		yield return httpPost;
 		yield return new WaitForSeconds(5);

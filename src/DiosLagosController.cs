@@ -172,10 +172,9 @@ public class DiosLagosController : MonoBehaviour
     public virtual void spawn_Player()
     {
         Debug.Log("Instantiating race camera");
-        int num = Number_of_AI;
         // The player's slot is the first one after the AI karts, so StartingGrid needs at least
         // Number_of_AI + 1 entries. With 3 AI karts the player takes StartingGrid[3].
-        Transform transform = (Transform) UnityEngine.Object.Instantiate(playerVehicle_Prefab, ((Transform) StartingGrid[num]).position, ((Transform) StartingGrid[num]).rotation);
+        Transform transform = (Transform) UnityEngine.Object.Instantiate(playerVehicle_Prefab, ((Transform) StartingGrid[Number_of_AI]).position, ((Transform) StartingGrid[Number_of_AI]).rotation);
         Transform transform2 = (Transform) UnityEngine.Object.Instantiate(raceCamera, raceCameraLocation.position, raceCameraLocation.rotation);
         transform2.name = "Player_Camera";
         Boo.Lang.Runtime.RuntimeServices.SetProperty(transform2.GetComponent("NewCarCamera"), "vehicle", transform);
@@ -258,14 +257,12 @@ public class DiosLagosController : MonoBehaviour
                 Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(array[i], "GetComponent", new object[] { "AICar_Script" }), "EngineTorque", AI_Torque_3 + extraTorque);
                 Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(array[i], "GetComponent", new object[] { "AICar_Script" }), "TOP_SPEED", AI_Top_Speed_3);
             }
-            Transform[] aI_CLONE = AI_CLONE;
-            int num3 = i;
             obj = array[i];
             if (!(obj is Transform))
             {
                 obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof(Transform));
             }
-            aI_CLONE[num3] = (Transform) obj;
+            AI_CLONE[i] = (Transform) obj;
         }
         if (trackMode == 1)
         {

@@ -52,8 +52,7 @@ public class Lap_Timer : UnityEngine.MonoBehaviour
 				databaseLapTime = UnityScript.Lang.UnityBuiltins.parseFloat(httpPost.text);
 			}
 			float unityLapTime = UnityEngine.PlayerPrefs.GetFloat(storedLapTimeID);
-			float displayLapTime;
-			displayLapTime = default(float);
+			float displayLapTime = 0;
 			// A time of 0 means none recorded. When both exist the smaller one wins; equal values
 			// are handled by the check below.
 			if (unityLapTime != 0 && databaseLapTime != 0)

@@ -150,13 +150,11 @@ public class SepangController : MonoBehaviour {
 		Transform hudClone;
 		Transform player;
 		Transform cam;
-        int zero;
 		
-		zero = Number_of_AI;
 
 
 		//spawn player vehicle using transform from nth AI index in "StartingGrid" where "n" is the number of AIvehicles spawned from number_of_AI
-		player = (Transform)Instantiate(playerVehicle_Prefab, ((Transform)StartingGrid[zero]).position, ((Transform)StartingGrid[zero]).rotation);
+		player = (Transform)Instantiate(playerVehicle_Prefab, ((Transform)StartingGrid[Number_of_AI]).position, ((Transform)StartingGrid[Number_of_AI]).rotation);
 		
 		// Both camera scripts are pointed at the new player kart, so the camera must be spawned
 		// after the player.

@@ -80,8 +80,7 @@ public class StartFinishLine : MonoBehaviour
                     if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityRuntimeServices.GetProperty(component, "bestLapTime"), lapTime)) || RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(component, "bestLapTime"), 0))
                     {
                         RuntimeServices.SetProperty(component, "bestLapTime", lapTime);
-                        float value = Convert.ToSingle(lapTime);
-                        PlayerPrefs.SetFloat(storedLapTimeID, value);
+                        PlayerPrefs.SetFloat(storedLapTimeID, Convert.ToSingle(lapTime));
                     }
                     object lapCounter = GameObject.Find("LapCounter").GetComponent("LapCounter");
                     RuntimeServices.SetProperty(lapCounter, "LapCount", UnityRuntimeServices.GetProperty(component, "lapCounter").ToString());

@@ -18,8 +18,7 @@ public class facebookUID : MonoBehaviour {
     //-----------------------------------------
     public virtual IEnumerator facebookLogin()
     {
-        string wwwPost_url = facebookLoginUrl;
-        WWW httpPost = new WWW(wwwPost_url);
+        WWW httpPost = new WWW(facebookLoginUrl);
         yield return httpPost;
 		yield return new WaitForSeconds (5);
 		

@@ -147,8 +147,7 @@ public class Login_Register : MonoBehaviour {
 	// Facebook OAuth
 	//-----------------------------------------
 	public virtual IEnumerator facebookOAUTH_ID () {
-        string wwwPost_url = facebookLoginUrl;
-        WWW httpPost = new WWW(wwwPost_url);
+        WWW httpPost = new WWW(facebookLoginUrl);
         yield return httpPost;
 		yield return new WaitForSeconds (2);
 		
