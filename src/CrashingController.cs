@@ -13,12 +13,12 @@ public class CrashingController : MonoBehaviour
         if (enabled && collInfo.contacts.Length > 0)
         {
             // Full strength from a relative speed of 12.5 upward; a speed of 5 gives 0.4.
-            float num = Mathf.Clamp01(collInfo.relativeVelocity.magnitude * 0.08f);
+            float volume = Mathf.Clamp01(collInfo.relativeVelocity.magnitude * 0.08f);
             // Head-on hits keep all of the strength; glancing hits keep at least 0.3 of it.
-            num *= Mathf.Clamp01(0.3f + Mathf.Abs(Vector3.Dot(collInfo.relativeVelocity.normalized, collInfo.contacts[0].normal)));
+            volume *= Mathf.Clamp01(0.3f + Mathf.Abs(Vector3.Dot(collInfo.relativeVelocity.normalized, collInfo.contacts[0].normal)));
             // Maps 0..1 onto 0.5..1, so 0.4 becomes 0.7 and Crash never gets less than 0.5.
-            num = (num * 0.5f) + 0.5f;
-            sound.StartCoroutine(sound.Crash(num));
+            volume = (volume * 0.5f) + 0.5f;
+            sound.StartCoroutine(sound.Crash(volume));
         };
     }
 

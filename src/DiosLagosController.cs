@@ -309,18 +309,18 @@ public class DiosLagosController : MonoBehaviour
     /// </summary>
     public virtual void toggleCamera()
     {
-        Transform transform = AI_CLONE[0];
+        Transform demoCar = AI_CLONE[0];
         // On the first call from setupDemo, currentCamera is still 0, so the view starts on the
         // kart camera.
         if (currentCamera == 0)
         {
-            transform.Find("AI_CAMERA").GetComponent("Camera").active = true;
+            demoCar.Find("AI_CAMERA").GetComponent("Camera").active = true;
             Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(DemoCamera, "GetComponent", new object[] { "Camera" }), "active", false);
             currentCamera = 1;
         }
         else
         {
-            transform.Find("AI_CAMERA").GetComponent("Camera").active = false;
+            demoCar.Find("AI_CAMERA").GetComponent("Camera").active = false;
             Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(DemoCamera, "GetComponent", new object[] { "Camera" }), "active", true);
             currentCamera = 0;
         }

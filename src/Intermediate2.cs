@@ -14,18 +14,18 @@ public class Intermediate2 : UnityEngine.MonoBehaviour
 	{
 		if (other.transform.name == "Transponder")
 		{
-			UnityEngine.Component HUD = UnityEngine.GameObject.Find("HUD").GetComponent("Lap_Timer");
+			UnityEngine.Component lapTimer = UnityEngine.GameObject.Find("HUD").GetComponent("Lap_Timer");
 			// Splits are taken only while the lap timer reports TRACK, so a kart leaving the pits
 			// does not record sector 1.
-			if ((string)HUD.GetType().InvokeMember("carStatus", System.Reflection.BindingFlags.GetField | System.Reflection.BindingFlags.GetProperty, null, HUD, new object [] {
+			if ((string)lapTimer.GetType().InvokeMember("carStatus", System.Reflection.BindingFlags.GetField | System.Reflection.BindingFlags.GetProperty, null, lapTimer, new object [] {
 						}) == "TRACK")
 			{
-				HUD.GetType().InvokeMember("sector2Name", System.Reflection.BindingFlags.SetField | System.Reflection.BindingFlags.SetProperty, null, HUD, new object [] {
+				lapTimer.GetType().InvokeMember("sector2Name", System.Reflection.BindingFlags.SetField | System.Reflection.BindingFlags.SetProperty, null, lapTimer, new object [] {
 					"I2"
 				});
 				// Sector 1 is the time from lap start to this point.
-				HUD.GetType().InvokeMember("sector1Time", System.Reflection.BindingFlags.SetField | System.Reflection.BindingFlags.SetProperty, null, HUD, new object [] {
-					UnityEngine.Time.time - (float)HUD.GetType().InvokeMember("startTime", System.Reflection.BindingFlags.GetField | System.Reflection.BindingFlags.GetProperty, null, HUD, new object [] {
+				lapTimer.GetType().InvokeMember("sector1Time", System.Reflection.BindingFlags.SetField | System.Reflection.BindingFlags.SetProperty, null, lapTimer, new object [] {
+					UnityEngine.Time.time - (float)lapTimer.GetType().InvokeMember("startTime", System.Reflection.BindingFlags.GetField | System.Reflection.BindingFlags.GetProperty, null, lapTimer, new object [] {
 								})
 				});
 			}

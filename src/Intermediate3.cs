@@ -24,8 +24,8 @@ public class Intermediate3 : MonoBehaviour
                 RuntimeServices.SetProperty(lapTimer, "sector2Time", RuntimeServices.InvokeBinaryOperator("op_Subtraction", RuntimeServices.InvokeBinaryOperator("op_Subtraction", Time.time, UnityRuntimeServices.GetProperty(lapTimer, "sector1Time")), UnityRuntimeServices.GetProperty(lapTimer, "startTime")));
             }
             // The sector 3 label is reset even when the kart is not on track.
-            object component = GameObject.Find("Sector3").GetComponent("Sector3");
-            RuntimeServices.SetProperty(component, "displayText", "_");
+            object sector3 = GameObject.Find("Sector3").GetComponent("Sector3");
+            RuntimeServices.SetProperty(sector3, "displayText", "_");
         }
     }
 

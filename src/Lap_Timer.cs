@@ -118,12 +118,12 @@ public class Lap_Timer : UnityEngine.MonoBehaviour
 	}
 	public float getLapTime(object lapID)
 	{
-		object coerceTemp0 = lapID;
+		object lapKey = lapID;
 		if (!(lapID is string))
 		{
-			coerceTemp0 = Boo.Lang.Runtime.RuntimeServices.Coerce(lapID, typeof(string));
+			lapKey = Boo.Lang.Runtime.RuntimeServices.Coerce(lapID, typeof(string));
 		}
-		return UnityEngine.PlayerPrefs.GetFloat((string)coerceTemp0);
+		return UnityEngine.PlayerPrefs.GetFloat((string)lapKey);
 	}
 	public void Update()
 	{

@@ -13,7 +13,7 @@ public class NewCarCamera : MonoBehaviour
 	private Transform lastVehicle;
 	private Array cameras = new Array();
 	private int currentCamera;
-	private bool anisplaying = false;
+	private bool animationPlaying = false;
 	
 	public IEnumerator Init()
 	{
@@ -28,9 +28,9 @@ public class NewCarCamera : MonoBehaviour
 		
 		// While this flag is true, LateUpdate skips input and camera updates, so the intro
 		// animation keeps the camera.
-		anisplaying=true;
+		animationPlaying=true;
 		yield return new WaitForSeconds(8);
-		anisplaying=false;
+		animationPlaying=false;
 	
 
 	Camera.main.near = 0.01f;
@@ -81,7 +81,7 @@ public class NewCarCamera : MonoBehaviour
 
 	public void LateUpdate()
 	{	
-		if (anisplaying==false){
+		if (animationPlaying==false){
 		if (!vehicle)
 			return;
 			
@@ -119,7 +119,7 @@ public class NewCarCamera : MonoBehaviour
 		
 		// Checked again because an Init started above sets the flag before its first yield, so
 		// this frame's update is skipped.
-		if (anisplaying==false)
+		if (animationPlaying==false)
 		UnityRuntimeServices.Invoke(cameras[currentCamera], "LateUpdate", new System.Object[0], typeof(MonoBehaviour));
 
 		}

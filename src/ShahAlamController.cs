@@ -127,7 +127,7 @@ public class ShahAlamController : UnityEngine.MonoBehaviour
 	public void spawn_Player()
 	{//SETTING UP PLAYER VEHICLE
 		UnityEngine.Debug.Log("Instantiating race camera");
-		UnityEngine.Transform CLONE = null;//RACE CAM
+		UnityEngine.Transform cam = null;//RACE CAM
         UnityEngine.Transform raceCar = null;
 
         // The player takes the grid slot right after the last AI kart, so the grid needs at least
@@ -135,23 +135,23 @@ public class ShahAlamController : UnityEngine.MonoBehaviour
         // first.
         UnityEngine.Transform gridPosition = (UnityEngine.Transform)StartingGrid[Number_of_AI];
         raceCar = (UnityEngine.Transform)UnityEngine.Object.Instantiate(playerVehicle_Prefab, gridPosition.position, gridPosition.rotation);
-		CLONE = (UnityEngine.Transform)UnityEngine.Object.Instantiate(raceCamera, raceCameraLocation.position, raceCameraLocation.rotation);
-		CLONE.name = "Player_Camera";
+		cam = (UnityEngine.Transform)UnityEngine.Object.Instantiate(raceCamera, raceCameraLocation.position, raceCameraLocation.rotation);
+		cam.name = "Player_Camera";
 
         // Fields on the camera, HUD and kart scripts are set by name through reflection, so
         // renaming a member in those scripts fails only at runtime.
-        setMember(CLONE.GetComponent("NewCarCamera"), "vehicle", raceCar);
-        setMember(CLONE.GetComponent("SmoothLookAt"), "target", raceCar);
+        setMember(cam.GetComponent("NewCarCamera"), "vehicle", raceCar);
+        setMember(cam.GetComponent("SmoothLookAt"), "target", raceCar);
 
         UnityEngine.Transform HUD = (UnityEngine.Transform)UnityEngine.Object.Instantiate(this.HUD, HUD_Position.position, HUD_Position.rotation);
         HUD.name = "HUD";
 
-        UnityEngine.Component SPEEDOTemetry = HUD.Find("SPEEDO").GetComponent("Telemetry");
-        setMember(SPEEDOTemetry, "vehicle", raceCar);
+        UnityEngine.Component speedoTelemetry = HUD.Find("SPEEDO").GetComponent("Telemetry");
+        setMember(speedoTelemetry, "vehicle", raceCar);
 		StartControl = (UnityEngine.Transform)UnityEngine.Object.Instantiate(CountDownObject, GUI_Anchor.position, GUI_Anchor.rotation);
 		// The countdown plays its air horn from the audio source on the player camera clone, so
 		// that camera must carry an AudioSource.
-		setMember(StartControl.GetComponent("StartSequence"), "AirhornSource", CLONE);
+		setMember(StartControl.GetComponent("StartSequence"), "AirhornSource", cam);
 		// Only classes 1 and 3 get tuning; any other kartClass leaves the prefab's own drivetrain
 		// and wheel values.
 		if (kartClass == 1) 
@@ -202,7 +202,7 @@ public class ShahAlamController : UnityEngine.MonoBehaviour
 	/// </summary>
 	public void spawn_AI() 
 	{	//AI SETUP
-		UnityScript.Lang.Array x = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array aiKarts = new UnityScript.Lang.Array();
 		// Re-created on every call, so a second call drops references to karts spawned earlier.
 		AI_CLONE = new UnityEngine.Transform[Number_of_AI];
 		//GET A START POSITION
@@ -212,8 +212,8 @@ public class ShahAlamController : UnityEngine.MonoBehaviour
 		{
 			UnityEngine.Transform gridPosition = (UnityEngine.Transform)StartingGrid[AI];
 			UnityEngine.Transform aiKart = (UnityEngine.Transform)UnityEngine.Object.Instantiate(AI_Prefab, gridPosition.position, gridPosition.rotation);
-			// UnityScript Array grows on index assignment, so x holds the same karts as AI_CLONE.
-			x[AI] = aiKart;
+			// UnityScript Array grows on index assignment, so aiKarts holds the same karts as AI_CLONE.
+			aiKarts[AI] = aiKart;
 			aiKart.name = "AI_KART" + AI;
 			UnityEngine.Component aiScript = aiKart.GetComponent("AICar_Script");
 			setMember(aiScript, "waypointContainer", AI_Waypoints);
@@ -240,9 +240,9 @@ public class ShahAlamController : UnityEngine.MonoBehaviour
 		{
 			UnityEngine.Debug.Log("Instantiating demo camera");
 			DemoCamera = (UnityEngine.Transform)UnityEngine.Object.Instantiate(demoCamera, demoCameraLocation.position, demoCameraLocation.rotation);
-			// With Number_of_AI at zero, x[0] has nothing in it and the demo camera gets no kart
+			// With Number_of_AI at zero, aiKarts[0] has nothing in it and the demo camera gets no kart
 			// to follow.
-			setMember(((UnityEngine.Transform)DemoCamera).GetComponent("SmoothLookAt"), "target", x[0]);
+			setMember(((UnityEngine.Transform)DemoCamera).GetComponent("SmoothLookAt"), "target", aiKarts[0]);
 		}
 	}
 

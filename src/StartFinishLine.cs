@@ -32,37 +32,37 @@ public class StartFinishLine : MonoBehaviour
     {
         if (RuntimeServices.EqualityOperator(other.transform.name, "Transponder"))
         {
-            object component = GameObject.Find("HUD").GetComponent("Lap_Timer");
-            string text = string.Empty;
-            object carStatus = UnityRuntimeServices.GetProperty(component, "carStatus");
+            object lapTimer = GameObject.Find("HUD").GetComponent("Lap_Timer");
+            string direction = string.Empty;
+            object carStatus = UnityRuntimeServices.GetProperty(lapTimer, "carStatus");
             // The first crossing, before carStatus is "TRACK", only arms the timer in the reset
             // block below; no lap is scored.
             if (RuntimeServices.EqualityOperator(carStatus, "TRACK"))
             {
                 // A lap counts only when both intermediates were passed in one of the two orders;
                 // the order decides the direction label.
-                if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(component, "sector1Name"), "SF") && RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(component, "sector2Name"), "I2") && RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(component, "sector3Name"), "I3"))
-                    text = "CW";
-                if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(component, "sector1Name"), "SF") && RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(component, "sector2Name"), "I3") && RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(component, "sector3Name"), "I2"))
-                    text = "CCW";
-                // Out-of-order or missed checkpoints leave text empty, so the lap is not counted
+                if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(lapTimer, "sector1Name"), "SF") && RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(lapTimer, "sector2Name"), "I2") && RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(lapTimer, "sector3Name"), "I3"))
+                    direction = "CW";
+                if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(lapTimer, "sector1Name"), "SF") && RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(lapTimer, "sector2Name"), "I3") && RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(lapTimer, "sector3Name"), "I2"))
+                    direction = "CCW";
+                // Out-of-order or missed checkpoints leave direction empty, so the lap is not counted
                 // but timing still restarts below.
-                if (RuntimeServices.EqualityOperator(text, string.Empty))
+                if (RuntimeServices.EqualityOperator(direction, string.Empty))
                 {
                     object lastLapTimeText = GameObject.Find("LastLapTime").GetComponent("LastLapTime");
                     RuntimeServices.SetProperty(lastLapTimeText, "displayText", "INVALID LAP");
                 }
                 else
                 {
-                    RuntimeServices.SetProperty(component, "lapCounter", RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(component, "lapCounter"), 1));
+                    RuntimeServices.SetProperty(lapTimer, "lapCounter", RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(lapTimer, "lapCounter"), 1));
                     // Sector 3 is the remainder of the lap, e.g. lap 60 with sectors 18 and 20
                     // gives 22.
-                    RuntimeServices.SetProperty(component, "sector3Time", RuntimeServices.InvokeBinaryOperator("op_Subtraction", RuntimeServices.InvokeBinaryOperator("op_Subtraction", RuntimeServices.InvokeBinaryOperator("op_Subtraction", Time.time, UnityRuntimeServices.GetProperty(component, "sector2Time")), UnityRuntimeServices.GetProperty(component, "sector1Time")), UnityRuntimeServices.GetProperty(component, "startTime")));
-                    object lapTime = RuntimeServices.InvokeBinaryOperator("op_Subtraction", Time.time, UnityRuntimeServices.GetProperty(component, "startTime"));
-                    RuntimeServices.SetProperty(component, "lastLapTime", lapTime);
+                    RuntimeServices.SetProperty(lapTimer, "sector3Time", RuntimeServices.InvokeBinaryOperator("op_Subtraction", RuntimeServices.InvokeBinaryOperator("op_Subtraction", RuntimeServices.InvokeBinaryOperator("op_Subtraction", Time.time, UnityRuntimeServices.GetProperty(lapTimer, "sector2Time")), UnityRuntimeServices.GetProperty(lapTimer, "sector1Time")), UnityRuntimeServices.GetProperty(lapTimer, "startTime")));
+                    object lapTime = RuntimeServices.InvokeBinaryOperator("op_Subtraction", Time.time, UnityRuntimeServices.GetProperty(lapTimer, "startTime"));
+                    RuntimeServices.SetProperty(lapTimer, "lastLapTime", lapTime);
                     // Positive means this lap beat the best; a best of 0 (none yet) gives a
                     // negative difference.
-                    object diffTime = RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityRuntimeServices.GetProperty(component, "bestLapTime"), lapTime);
+                    object diffTime = RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityRuntimeServices.GetProperty(lapTimer, "bestLapTime"), lapTime);
                     string diffSign = string.Empty;
                     string diffString = null;
                     // The sign is inverted for display: a faster lap shows "-" and a slower one
@@ -77,20 +77,20 @@ public class StartFinishLine : MonoBehaviour
                     diffString = (string)diffValue;
                     // A best of 0 means no lap recorded yet, so the first valid lap always becomes
                     // the best and is saved.
-                    if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityRuntimeServices.GetProperty(component, "bestLapTime"), lapTime)) || RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(component, "bestLapTime"), 0))
+                    if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityRuntimeServices.GetProperty(lapTimer, "bestLapTime"), lapTime)) || RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(lapTimer, "bestLapTime"), 0))
                     {
-                        RuntimeServices.SetProperty(component, "bestLapTime", lapTime);
+                        RuntimeServices.SetProperty(lapTimer, "bestLapTime", lapTime);
                         PlayerPrefs.SetFloat(storedLapTimeID, Convert.ToSingle(lapTime));
                     }
                     object lapCounter = GameObject.Find("LapCounter").GetComponent("LapCounter");
-                    RuntimeServices.SetProperty(lapCounter, "LapCount", UnityRuntimeServices.GetProperty(component, "lapCounter").ToString());
+                    RuntimeServices.SetProperty(lapCounter, "LapCount", UnityRuntimeServices.GetProperty(lapTimer, "lapCounter").ToString());
                     object lastTime = GameObject.Find("LastLapTime").GetComponent("LastLapTime");
-                    RuntimeServices.SetProperty(lastTime, "displayText", UnityRuntimeServices.Invoke(component, "formatTime", new object[]{ lapTime }, typeof(MonoBehaviour)));
+                    RuntimeServices.SetProperty(lastTime, "displayText", UnityRuntimeServices.Invoke(lapTimer, "formatTime", new object[]{ lapTime }, typeof(MonoBehaviour)));
                     object bestTime = GameObject.Find("BestLapTime").GetComponent("BestLapTime");
-                    RuntimeServices.SetProperty(bestTime, "BestLapTimeText", UnityRuntimeServices.Invoke(component, "formatTime", new object[]{ UnityRuntimeServices.GetProperty(component, "bestLapTime") }, typeof(MonoBehaviour)));
+                    RuntimeServices.SetProperty(bestTime, "BestLapTimeText", UnityRuntimeServices.Invoke(lapTimer, "formatTime", new object[]{ UnityRuntimeServices.GetProperty(lapTimer, "bestLapTime") }, typeof(MonoBehaviour)));
                     object timeDiff = GameObject.Find("TimeDiff").GetComponent("TimeDiff");
                     RuntimeServices.SetProperty(timeDiff, "displayText", diffString);
-                    UnityRuntimeServices.Invoke(GameplayRecorderObject.GetComponent("gameplayRecorder"), "updateGameplay", new object[]{ UnityRuntimeServices.GetProperty(component, "lapCounter").ToString(), lapTime }, typeof(MonoBehaviour));
+                    UnityRuntimeServices.Invoke(GameplayRecorderObject.GetComponent("gameplayRecorder"), "updateGameplay", new object[]{ UnityRuntimeServices.GetProperty(lapTimer, "lapCounter").ToString(), lapTime }, typeof(MonoBehaviour));
                     // Reads back the stored best for this key, which may come from an earlier
                     // session rather than this lap.
                     UnityRuntimeServices.Invoke(GameplayRecorderObject.GetComponent("gameplayRecorder"), "getLeaderboard", new object[]{ PlayerPrefs.GetFloat(storedLapTimeID) }, typeof(MonoBehaviour));
@@ -98,20 +98,20 @@ public class StartFinishLine : MonoBehaviour
             }
             // The reset runs on every crossing, valid or not, so each crossing starts a fresh lap
             // from SF.
-            object component1 = GameObject.Find("Sector1").GetComponent("Sector1");
-            RuntimeServices.SetProperty(component1, "displayText", "_");
-            object component2 = GameObject.Find("Sector2").GetComponent("Sector2");
-            RuntimeServices.SetProperty(component2, "displayText", " ");
-            object component3 = GameObject.Find("Sector3").GetComponent("Sector3");
-            RuntimeServices.SetProperty(component3, "displayText", " ");
+            object sector1 = GameObject.Find("Sector1").GetComponent("Sector1");
+            RuntimeServices.SetProperty(sector1, "displayText", "_");
+            object sector2 = GameObject.Find("Sector2").GetComponent("Sector2");
+            RuntimeServices.SetProperty(sector2, "displayText", " ");
+            object sector3 = GameObject.Find("Sector3").GetComponent("Sector3");
+            RuntimeServices.SetProperty(sector3, "displayText", " ");
             // Marks the kart as on track so the next crossing is scored.
-            RuntimeServices.SetProperty(component, "carStatus", "TRACK");
-            RuntimeServices.SetProperty(component, "startTime", Time.time);
-            RuntimeServices.SetProperty(component, "sector1Name", "SF");
+            RuntimeServices.SetProperty(lapTimer, "carStatus", "TRACK");
+            RuntimeServices.SetProperty(lapTimer, "startTime", Time.time);
+            RuntimeServices.SetProperty(lapTimer, "sector1Name", "SF");
             // Blanking the names forces both intermediates to be passed again before the next lap
             // validates.
-            RuntimeServices.SetProperty(component, "sector2Name", " ");
-            RuntimeServices.SetProperty(component, "sector3Name", " ");
+            RuntimeServices.SetProperty(lapTimer, "sector2Name", " ");
+            RuntimeServices.SetProperty(lapTimer, "sector3Name", " ");
         }
     }
 
