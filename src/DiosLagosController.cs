@@ -226,7 +226,7 @@ public class DiosLagosController : MonoBehaviour
     public virtual void spawn_AI()
     {
         object obj;
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array aiKarts = new UnityScript.Lang.Array();
         // Sized to Number_of_AI before the loop fills it; toggleCamera reads AI_CLONE[0], so the
         // demo needs at least one AI kart.
         AI_CLONE = (Transform[]) new UnityScript.Lang.Array(Number_of_AI).ToBuiltin(typeof(Transform));
@@ -235,29 +235,29 @@ public class DiosLagosController : MonoBehaviour
         getStartingGrid();
         for (int i = 0; i < Number_of_AI; i++)
         {
-            array[i] = (Transform) UnityEngine.Object.Instantiate(AI_Prefab, ((Transform) StartingGrid[i]).position, ((Transform) StartingGrid[i]).rotation);
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(array[i], "name", Boo.Lang.Runtime.RuntimeServices.op_Addition("AI_KART", i.ToString()));
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(array[i], "GetComponent", new object[] { "AICar_Script" }), "waypointContainer", AI_Waypoints);
+            aiKarts[i] = (Transform) UnityEngine.Object.Instantiate(AI_Prefab, ((Transform) StartingGrid[i]).position, ((Transform) StartingGrid[i]).rotation);
+            Boo.Lang.Runtime.RuntimeServices.SetProperty(aiKarts[i], "name", Boo.Lang.Runtime.RuntimeServices.op_Addition("AI_KART", i.ToString()));
+            Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(aiKarts[i], "GetComponent", new object[] { "AICar_Script" }), "waypointContainer", AI_Waypoints);
             // Each AI kart gets its own random boost in the range 0 to 20, so karts of the same
             // class don't run identically. A base of 100 gives an EngineTorque between 100 and
             // 120.
             extraTorque = UnityEngine.Random.value * 20;
             // Every AI kart's onboard camera starts switched off; in the demo, toggleCamera turns
             // on only the first kart's camera.
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(Boo.Lang.Runtime.RuntimeServices.Invoke(array[i], "Find", new object[] { "AI_CAMERA" }), "GetComponent", new object[] { "Camera" }), "active", false);
+            Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(Boo.Lang.Runtime.RuntimeServices.Invoke(aiKarts[i], "Find", new object[] { "AI_CAMERA" }), "GetComponent", new object[] { "Camera" }), "active", false);
             // Class tuning is applied only for kartClass 1 and 3. Any other value leaves the
             // prefab's own torque and top speed in place.
             if (kartClass == 1)
             {
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(array[i], "GetComponent", new object[] { "AICar_Script" }), "EngineTorque", AI_Torque_1 + extraTorque);
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(array[i], "GetComponent", new object[] { "AICar_Script" }), "TOP_SPEED", AI_Top_Speed_1);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(aiKarts[i], "GetComponent", new object[] { "AICar_Script" }), "EngineTorque", AI_Torque_1 + extraTorque);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(aiKarts[i], "GetComponent", new object[] { "AICar_Script" }), "TOP_SPEED", AI_Top_Speed_1);
             }
             if (kartClass == 3)
             {
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(array[i], "GetComponent", new object[] { "AICar_Script" }), "EngineTorque", AI_Torque_3 + extraTorque);
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(array[i], "GetComponent", new object[] { "AICar_Script" }), "TOP_SPEED", AI_Top_Speed_3);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(aiKarts[i], "GetComponent", new object[] { "AICar_Script" }), "EngineTorque", AI_Torque_3 + extraTorque);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(aiKarts[i], "GetComponent", new object[] { "AICar_Script" }), "TOP_SPEED", AI_Top_Speed_3);
             }
-            obj = array[i];
+            obj = aiKarts[i];
             if (!(obj is Transform))
             {
                 obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof(Transform));
@@ -270,7 +270,7 @@ public class DiosLagosController : MonoBehaviour
             // The demo camera follows the first AI kart, so this step needs Number_of_AI of at
             // least 1.
             DemoCamera = (Transform) UnityEngine.Object.Instantiate(demoCamera, demoCameraLocation.position, demoCameraLocation.rotation);
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(DemoCamera, "GetComponent", new object[] { "SmoothLookAt" }), "target", array[0]);
+            Boo.Lang.Runtime.RuntimeServices.SetProperty(Boo.Lang.Runtime.RuntimeServices.Invoke(DemoCamera, "GetComponent", new object[] { "SmoothLookAt" }), "target", aiKarts[0]);
         }
     }
 
