@@ -8,12 +8,6 @@ public class md5functions
 	/// </summary>
 	public static string Md5Sum(string strToEncrypt)
 	{
-		byte[] hashBytes = MD5.HashData(Encoding.UTF8.GetBytes(strToEncrypt));
-		StringBuilder hashString = new StringBuilder();
-		foreach (byte b in hashBytes)
-		{
-			hashString.Append(b.ToString("x2"));
-		}
-		return hashString.ToString();
+		return System.Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(strToEncrypt)));
 	}
 }

@@ -130,6 +130,6 @@ public class WebServers : IDisposable
 
     static string Md5(string text)
     {
-        return string.Concat(MD5.HashData(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("x2")));
+        return Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(text)));
     }
 }
